@@ -221,7 +221,7 @@ public class BeanAchievementManager : MonoBehaviour
 					// Check complete state
 
 					// EQUAL
-					if(achievement.matchCriteria == MatchCriteria.EQUALS)
+					if(achievement.matchCriteria == MatchCriteria.EQUAL)
 					{
 						// Completes only on an exact hit, e.g. target 10 reached by 9 then +2
 						// gives 11 and never completes.

@@ -21,7 +21,8 @@ public enum AchievementType
     REWARDED_ADS,
     PURCHASE,
     CONSECUTIVE_DAYS,
-    REFERAL
+    REFERAL,
+    DISTANCE
 }
 
 [Serializable]

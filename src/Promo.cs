@@ -1,0 +1,7 @@
+/// <summary>
+/// One promo listed in MiniPromoSettings. No script reads its members yet.
+/// </summary>
+[System.Serializable]
+public class Promo
+{
+}
