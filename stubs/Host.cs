@@ -2,10 +2,12 @@
 // scenes in code, runs frames, presses the pointer and sends the physics messages itself.
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -47,8 +49,35 @@ namespace UnityEngine
 
         public static void Release() { pointerDown = false; }
 
+        // Task continuations that the scripts queue from a frame run on the main thread at the start
+        // of the next one, so a frame that takes microseconds here can't outrun them.
+        sealed class MainThreadScheduler : TaskScheduler
+        {
+            readonly ConcurrentQueue<Task> m_queue = new ConcurrentQueue<Task>();
+
+            protected override void QueueTask(Task task) { m_queue.Enqueue(task); }
+            protected override bool TryExecuteTaskInline(Task task, bool queued) { return !queued && TryExecuteTask(task); }
+            protected override IEnumerable<Task> GetScheduledTasks() { return m_queue.ToArray(); }
+
+            public void Run(Action body)
+            {
+                Task frame = new Task(() =>
+                {
+                    Task queued;
+                    for (int n = m_queue.Count; n > 0 && m_queue.TryDequeue(out queued); n--) TryExecuteTask(queued);
+                    body();
+                });
+                frame.RunSynchronously(this);
+                if (frame.Exception != null) throw frame.Exception.InnerException;
+            }
+        }
+
+        static readonly MainThreadScheduler s_scheduler = new MainThreadScheduler();
+
         /// <summary>One frame: Start for new behaviours, FixedUpdate, Update, coroutines, destroys.</summary>
-        public static void Frame()
+        public static void Frame() { s_scheduler.Run(RunFrame); }
+
+        static void RunFrame()
         {
             Time.frameCount++;
             Time.time += Time.fixedDeltaTime;
@@ -121,7 +150,9 @@ namespace UnityEngine
         {
             Routine r = new Routine { owner = owner, startFrame = Time.frameCount };
             r.stack.Push(routine);
-            if (Step(r)) s_routines.Add(r);
+            Action firstStep = () => { if (Step(r)) s_routines.Add(r); };
+            if (TaskScheduler.Current == s_scheduler) firstStep();
+            else s_scheduler.Run(firstStep);
             return new Coroutine();
         }
 
