@@ -116,10 +116,15 @@ public class GameManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Play stops, and the continue panel opens and counts down.
+	/// Play stops, and the continue panel opens and counts down. A second death before the run
+	/// goes on, such as the kill box catching the falling climber, changes nothing.
 	/// </summary>
 	public void LoseGame()
 	{
+		if (m_isGameOver)
+		{
+			return;
+		}
 		m_isGameOver = true;
 		m_restartTarget = m_character.transform.position.y;
 

@@ -7,14 +7,10 @@ namespace GooglePlayGames
 {
     public class PlayGamesPlatform
     {
-        public static PlayGamesPlatform Instance { get; private set; }
-
         /// <summary>Makes this the social platform; here Social's local platform stays in use.</summary>
-        public static PlayGamesPlatform Activate()
+        public static void Activate()
         {
-            if (Instance == null) Instance = new PlayGamesPlatform();
             Debug.Log("PlayGamesPlatform activated");
-            return Instance;
         }
     }
 }

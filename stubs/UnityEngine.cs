@@ -162,8 +162,6 @@ namespace UnityEngine
         public Vector3 localEulerAngles { get; set; }
 
         public Transform parent { get { return m_parent; } set { SetParent(value); } }
-        public int childCount { get { return children.Count; } }
-
         public Transform GetChild(int index) { return children[index]; }
 
         public void SetParent(Transform parent, bool worldPositionStays = true)
@@ -214,24 +212,14 @@ namespace UnityEngine
         public string text { get; }
     }
 
-    public class Texture : Object
-    {
-        public int width { get; protected set; }
-        public int height { get; protected set; }
-    }
+    public class Texture : Object { }
 
     public class Texture2D : Texture
     {
-        byte[] m_data = new byte[0];
+        public Texture2D(int width, int height) { }
 
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-
-        // No image is decoded: the bytes are kept as they came.
-        public bool LoadImage(byte[] data)
-        {
-            m_data = data;
-            return data.Length > 0;
-        }
+        // No image is decoded: a texture here only says that the bytes came.
+        public bool LoadImage(byte[] data) { return data.Length > 0; }
     }
 
     public class Sprite : Object { }
@@ -269,11 +257,10 @@ namespace UnityEngine
         public Vector2 velocity { get; set; }
         public float gravityScale { get; set; } = 1f;
         public float drag { get; set; }
-        public float mass { get; set; } = 1f;
         public bool simulated { get; set; } = true;
 
         // Nothing moves the body: a force only changes its velocity over one fixed step.
-        public void AddForce(Vector2 force) { velocity += force * (Time.fixedDeltaTime / mass); }
+        public void AddForce(Vector2 force) { velocity += force * Time.fixedDeltaTime; }
     }
 
     public class Collider2D : Behaviour { }
@@ -282,7 +269,6 @@ namespace UnityEngine
     {
         public Collision2D(Collider2D other) { collider = other; }
         public Collider2D collider { get; }
-        public GameObject gameObject { get { return collider.gameObject; } }
         public Transform transform { get { return collider.transform; } }
     }
 }
