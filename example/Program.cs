@@ -16,14 +16,6 @@ public static class Program
         Console.WriteLine("== " + line);
     }
 
-    static void Land(GameScene s, float y)
-    {
-        // The physics engine's part: the climber swings back onto the wall lower down.
-        s.Bean.transform.position = new Vector3(-1.5f, y);
-        s.Bean.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(s.Wall));
-        Host.Frame();
-    }
-
     public static int Main(string[] args)
     {
         if (args.Length > 0) Host.PersistentDataPath = args[0];
@@ -66,7 +58,7 @@ public static class Program
         Host.Release();
         Host.Frames(4);
         Console.WriteLine("Velocity " + s.BeanBody.velocity + ", triggers " + string.Join(",", s.BeanAnimator.triggers));
-        Land(s, -4);
+        Scenes.Land(s, -4);
         Console.WriteLine("Distance " + s.Bean.Distance + ", bird passed " + s.Bird.HasPassed);
 
         Say("Bonus");
@@ -89,7 +81,7 @@ public static class Program
         Host.Press();
         Host.Frame();
         Host.Release();
-        Land(s, -12);
+        Scenes.Land(s, -12);
         Console.WriteLine("Distance " + s.Bean.Distance);
 
         Say("Caught by the camera; the continue countdown runs out");

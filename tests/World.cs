@@ -35,13 +35,7 @@ public abstract class GameTest
         return s;
     }
 
-    /// <summary>The physics engine's part: the climber lands on the wall at this height.</summary>
-    protected static void Land(GameScene s, float y)
-    {
-        s.Bean.transform.position = new Vector3(-1.5f, y);
-        s.Bean.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(s.Wall));
-        Host.Frame();
-    }
+    protected static void Land(GameScene s, float y) { Scenes.Land(s, y); }
 
     protected static void Tap()
     {
