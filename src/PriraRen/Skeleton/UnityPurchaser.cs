@@ -60,7 +60,7 @@ namespace PriraRen.Skeleton
 		/// </summary>
 		public string GetLocalizedPrice(string a_productID)
 		{
-			Product product = IsInitialized ? m_storeController.WithID(a_productID) : null;
+			Product product = GetProduct(a_productID);
 			return product == null ? string.Empty : product.metadata.localizedPriceString;
 		}
 
@@ -81,8 +81,16 @@ namespace PriraRen.Skeleton
 
 		private bool HasReceipt(string a_productID)
 		{
-			Product product = IsInitialized ? m_storeController.WithID(a_productID) : null;
+			Product product = GetProduct(a_productID);
 			return product != null && product.hasReceipt;
+		}
+
+		/// <summary>
+		/// Null before the store has initialised, or for an id it doesn't sell.
+		/// </summary>
+		private Product GetProduct(string a_productID)
+		{
+			return IsInitialized ? m_storeController.WithID(a_productID) : null;
 		}
 
 		/// <summary>
