@@ -1,6 +1,7 @@
 // Stand-in for Unity In-App Purchasing and the app store behind it (UnityEngine.Purchasing):
 // every purchase answers unpaid unless a test has approved it with ApprovePurchase. A paid
-// product stays owned for the rest of the process, and restoring hands it back.
+// product stays owned for the rest of the process (or until a test calls Clear), and the store
+// hands it back when it initialises and when purchases are restored.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -59,9 +60,14 @@ namespace UnityEngine.Purchasing
         /// <summary>For a test only: the next purchase of this product is paid.</summary>
         public static void ApprovePurchase(string id) { s_approved.Add(id); }
 
+        /// <summary>For a test only: a new store account, with nothing bought or approved.</summary>
+        public static void Clear() { s_approved.Clear(); s_owned.Clear(); }
+
         public static void Initialize(IStoreListener listener, params string[] ids)
         {
-            listener.OnInitialized(new StoreController(listener, ids));
+            StoreController controller = new StoreController(listener, ids);
+            listener.OnInitialized(controller);
+            controller.RestoreTransactions();
         }
 
         public Product[] products { get; }

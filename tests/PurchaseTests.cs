@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using PriraRen.Skeleton;
+using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
@@ -37,6 +38,21 @@ public class PurchaseTests : GameTest
         s.OneTap.gameDataManager.HasPurchasedFreeContinuesIAP = false;
         PurchaseManager.Instance.RestorePurchases();
         Assert.True(s.OneTap.gameDataManager.HasPurchasedFreeContinuesIAP);
+    }
+
+    [Fact]
+    public void BoughtRemoveAds_IsGrantedAgainOnTheNextLaunch()
+    {
+        Launch();
+        StoreController.ApprovePurchase(UnityPurchaser.REMOVE_ADS_ID);
+        PurchaseManager.Instance.RequestPurchase(UnityPurchaser.REMOVE_ADS_ID);
+
+        Host.Reset();
+        GameScene s = Launch();
+        Assert.True(s.OneTap.gameDataManager.HasRemovedAdsViaIAP);
+
+        s.OneTap.PlayPressed();
+        Assert.False(Logged("Interstitial requested"));
     }
 
     [Fact]

@@ -8,7 +8,7 @@ using Xunit;
 // The engine stand-in is one process-wide world, so tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Each test starts on a new install: nothing saved, nothing on the config server.</summary>
+/// <summary>Each test starts on a new install: nothing saved or bought, nothing on the config server.</summary>
 public abstract class GameTest
 {
     protected GameTest()
@@ -17,6 +17,7 @@ public abstract class GameTest
         Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "abseil-tests", Guid.NewGuid().ToString("N"));
         FirebaseRemoteConfig.ServerValues.Clear();
         Firebase.Analytics.FirebaseAnalytics.Events.Clear();
+        UnityEngine.Purchasing.StoreController.Clear();
     }
 
     /// <summary>A launch: the boot scene runs until the game scene has loaded and started.</summary>
