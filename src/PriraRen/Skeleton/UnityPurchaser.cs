@@ -45,7 +45,7 @@ namespace PriraRen.Skeleton
 
 		public void BuyProduct(string a_productID)
 		{
-			Product product = m_storeController.WithID(a_productID);
+			Product product = GetProduct(a_productID);
 			if (product == null)
 			{
 				GCDebug.LogError("UnityPurchaser - unknown product: " + a_productID);
