@@ -158,7 +158,7 @@ public class AbseilCharacterControl : MonoBehaviour
 	{
 
 		// Cache pressed for all Updates, so it will be true in FixedUpdate when needed.
-		m_pressed = Input.GetMouseButtonDown( 0 ) || Input.GetMouseButton (0);
+		m_pressed = m_pressed || Input.GetMouseButtonDown( 0 ) || Input.GetMouseButton (0);
 	}
 
 	void Awake()

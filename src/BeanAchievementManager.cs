@@ -459,8 +459,16 @@ public class BeanAchievementManager : MonoBehaviour
 			}
 
 			// Clears the completed list and picks again, so missions repeat after all are done.
+			// With none completed, a fresh list offers nothing either, so no mission is set.
 			if(availableMissions.Count == 0)
 			{
+				if(m_completedMissions.Count == 0)
+				{
+					m_activeMission = null;
+					m_gameManager.SaveGame(false);
+					return;
+				}
+
 				// Every mission is complete, so start over with a fresh list.
 				m_completedMissions = new List<string>();
 				SetMission();
@@ -493,7 +501,10 @@ public class BeanAchievementManager : MonoBehaviour
 			}
 		}
 
-		m_analyticsManager.StartMission(m_activeMission.name);
+		if(m_activeMission != null)
+		{
+			m_analyticsManager.StartMission(m_activeMission.name);
+		}
 
 		// Save the game once we get a new mission.
 		m_gameManager.SaveGame(false);

@@ -25,7 +25,7 @@ public class CostumeUnlockedPopUp : MonoBehaviour
     {
         m_icon.sprite = a_costume.storeIcon;
         m_icon.SetNativeSize();
-        m_title.text = a_costume.name;
+        m_title.text = a_costume.displayName;
         print("Populate: " + a_costume.name + " " + a_costume.displayName);
         m_quest.text = m_achievementManager.GetAchievementForCostume(a_costume).description;
 

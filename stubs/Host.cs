@@ -95,7 +95,7 @@ namespace UnityEngine
 
             foreach (Routine r in s_routines.ToList())
             {
-                if (r.startFrame == Time.frameCount) continue;
+                if (r.startFrame == Time.frameCount || !s_routines.Contains(r)) continue;
                 if (r.owner.destroyed || !r.owner.gameObject.activeInHierarchy || !Step(r)) s_routines.Remove(r);
             }
 
@@ -155,6 +155,8 @@ namespace UnityEngine
             else s_scheduler.Run(firstStep);
             return new Coroutine();
         }
+
+        internal static void StopCoroutines(MonoBehaviour owner) { s_routines.RemoveAll(r => r.owner == owner); }
 
         // Runs the routine to its next wait; an IEnumerator it yields runs to its end first.
         static bool Step(Routine r)

@@ -122,6 +122,7 @@ namespace UnityEngine
         public static void print(object message) { Debug.Log(message); }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
+        public void StopAllCoroutines() { Host.StopCoroutines(this); }
 
         internal void Wake()
         {

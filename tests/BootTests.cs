@@ -151,7 +151,8 @@ public class BootTests : GameTest
     [Fact]
     public void Intro_CallsBackOnceWhenTheAnimationStopsAndAtOnceWithoutOne()
     {
-        BootManager.state = BootManager.State.GAME;
+        // In the intro state Start plays first, and the boot's call comes while that play runs.
+        BootManager.state = BootManager.State.INTRO;
         GameObject g = new GameObject("Intro");
         g.AddComponent<Animation>().length = 0.1f;
         g.AddComponent<IntroAnimation>();

@@ -85,6 +85,20 @@ public class MissionTests : GameTest
     }
 
     [Fact]
+    public void Missions_NoneToOfferLeavesNoActiveMission()
+    {
+        GameScene s = Launch();
+        s.Achievements.Set("m_missions", new AchievementConfig[0]);
+
+        s.Achievements.SkipMission();
+        Assert.Null(s.Achievements.ActiveMission);
+
+        s.Achievements.Init(new List<AchievementProgress>(), new List<string>(), false, -1, "", null);
+        s.Achievements.SetMission();
+        Assert.Null(s.Achievements.ActiveMission);
+    }
+
+    [Fact]
     public void Claim_PaysTheRewardTimesOneTwoOrThree()
     {
         GameScene s = Launch();

@@ -96,6 +96,7 @@ public class RunTests : GameTest
         GameScene s = Play();
         Assert.Equal(new[] { "Default" }, s.Game.GetUnlockedCostumes().Select(c => c.name));
         s.CostumeInfo.PopulateInfo(s.Costumes[1]);
+        Assert.Equal("Hard Hat", s.CostumeInfoTitle.text);
         Assert.Equal("Jump past a bird", s.CostumeQuest.text);
         Assert.Equal(36f, s.CostumeProgressBar.rectTransform.anchoredPosition.y);
 
@@ -117,6 +118,7 @@ public class RunTests : GameTest
         Assert.Contains(s.Torso.sprite.name, new[] { "Default torso", "Helmet torso" });
 
         s.CostumeUnlocked.PopulateInfo(s.Costumes[1]);
+        Assert.Equal("Hard Hat", s.CostumeUnlockedTitle.text);
         Assert.True(s.UnlockSource.isPlaying);
         Assert.Equal("Interface", s.UnlockSource.outputAudioMixerGroup.name);
     }

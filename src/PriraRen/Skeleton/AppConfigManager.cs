@@ -236,7 +236,6 @@ namespace PriraRen.Skeleton
 			if(configFetchRequest.error != null && configFetchRequest.error != string.Empty)
 			{
 				Debug.LogError("Config File retrieval failed: " + configFetchRequest.error);
-				m_finished = true;
 				callback(null);
 				yield break;
 			}

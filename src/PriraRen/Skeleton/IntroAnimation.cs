@@ -57,12 +57,13 @@ namespace PriraRen.Skeleton
 				return;
 			}
 
-			// Holds one callback; a second call replaces the first.
+			// Holds one callback and one wait; a second call replaces the first.
 			m_animationFinishedCallback = animationFinishedCallback;
 
 			//Play the intro animation if set
 			m_animationComponent.Play();
 
+			StopAllCoroutines();
 			StartCoroutine(WaitForAnimationToEnd());
 		}
 
