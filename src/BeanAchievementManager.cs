@@ -441,7 +441,6 @@ public class BeanAchievementManager : MonoBehaviour
 			List<AchievementConfig> availableMissions = new List<AchievementConfig>();
 
 			// Loop all missions to determine which is available.
-			int mCount = 0;
 			foreach(AchievementConfig m in m_missions)
 			{
 
@@ -454,8 +453,6 @@ public class BeanAchievementManager : MonoBehaviour
 						availableMissions.Add(m);
 					}
 				}
-
-				mCount++;
 			}
 
 			// Clears the completed list and picks again, so missions repeat after all are done.
@@ -575,11 +572,11 @@ public class BeanAchievementManager : MonoBehaviour
 	{
 		if(Application.platform == RuntimePlatform.Android)
 		{
-			Social.ReportScore( (long)a_score, m_googlePlayleaderBoardID, (bool a_result) => OnScoreResult( a_result ) );
+			Social.ReportScore( a_score, m_googlePlayleaderBoardID, (bool a_result) => OnScoreResult( a_result ) );
 		}
 		else
 		{
-			Social.ReportScore( (long)a_score, m_leaderBoardID, (bool a_result) => OnScoreResult( a_result ) );
+			Social.ReportScore( a_score, m_leaderBoardID, (bool a_result) => OnScoreResult( a_result ) );
 		}
 	}
 
