@@ -115,7 +115,6 @@ public class MixLevels : MonoBehaviour
     }
     private AudioMixerGroup[] GetMixerGroups(string a_subpath)
     {
-        AudioMixerGroup[] out_mixerGroup = m_masterMixer.FindMatchingGroups(a_subpath);
-        return out_mixerGroup;
+        return m_masterMixer.FindMatchingGroups(a_subpath);
     }
 }
